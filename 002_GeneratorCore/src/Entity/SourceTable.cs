@@ -1,7 +1,6 @@
 using Dortalix.DatabaseAccess;
 using Dortalix.DatabaseAccess.Connection;
 using Dortalix.DatabaseAccess.Factory;
-using GeneratorCore.Common.General;
 using System;
 using System.Collections.Generic;
 using System.Data;
