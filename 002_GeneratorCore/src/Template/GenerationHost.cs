@@ -23,10 +23,10 @@ namespace GeneratorCore.Template
         private Encoding fileEncodingValue = System.Text.Encoding.UTF8;
 
         /// <summary>
-        /// Stays null until the engine calls LogErrors. After that it holds only the most recent
-        /// collection passed in.
+        /// Stays empty unless the engine calls LogErrors, which it does only when there are errors.
+        /// After that it holds only the most recent collection passed in.
         /// </summary>
-        private CompilerErrorCollection errorsValue;
+        private CompilerErrorCollection errorsValue = new CompilerErrorCollection();
 
         public string TemplateFile
         {
@@ -166,12 +166,12 @@ namespace GeneratorCore.Template
             this.errorsValue = errors;
         }
         /// <summary>
-        /// Each call creates a new AppDomain for the template run. Unloading it is left to the
-        /// caller.
+        /// Each call creates a new AppDomain for the template run, set up like the calling domain
+        /// (its folder and .config file). Unloading it is left to the caller.
         /// </summary>
         public AppDomain ProvideTemplatingAppDomain(string content)
         {
-            return AppDomain.CreateDomain("Generation App Domain");
+            return AppDomain.CreateDomain("Generation App Domain", null, AppDomain.CurrentDomain.SetupInformation);
         }
     }
 }

@@ -23,7 +23,7 @@ namespace GeneratorCore.Template
 
         public static void SetItemInCache(string key, object value)
         {
-            CallContext.SetData(key, value);
+            CallContext.LogicalSetData(key, value);
         }
 
         public static string ProcessTemplate(GenerationSetting geneationSetting)
@@ -37,7 +37,7 @@ namespace GeneratorCore.Template
             GenerationHost host = new GenerationHost();
             Microsoft.VisualStudio.TextTemplating.Engine templateEngine = new Microsoft.VisualStudio.TextTemplating.Engine();
 
-            host.TemplateFileValue = geneationSetting.TemplateName;
+            host.TemplateFileValue = geneationSetting.TemplatePathName;
             string templateContents = File.ReadAllText(geneationSetting.TemplatePathName);
 
             string outputContents = templateEngine.ProcessTemplate(templateContents, host);
