@@ -56,7 +56,7 @@ namespace Tests
         }
 
         [Fact]
-        public void NestedScopeJoinsOuterUnlessItRequiresNew()
+        public void NestedScopeJoinsOuterUnlessItRequiresNewOrSuppresses()
         {
             using (var outer = new DomainControlScope())
             {
@@ -71,11 +71,16 @@ namespace Tests
                     Write("new");
                     inner.Complete();
                 }
+                using (var inner = new DomainControlScope(DomainControlScopeOption.Suppress))
+                {
+                    Write("suppressed");
+                }
             }
 
             Assert.Equal(0, Count("outer"));
             Assert.Equal(0, Count("joined"));
             Assert.Equal(1, Count("new"));
+            Assert.Equal(1, Count("suppressed"));
         }
 
         [Fact]
