@@ -12,20 +12,6 @@ namespace Dortalix.Transaction
         [ThreadStatic]
         private static Dictionary<Guid, Stack<System.Transactions.TransactionScope>> _TransactionScopes;
 
-        private static Stack<System.Transactions.TransactionScope> TransactionScopes(Guid currentId)
-        {
-            if (_TransactionScopes == null)
-                _TransactionScopes = new Dictionary<Guid, Stack<System.Transactions.TransactionScope>>();
-
-            Stack<System.Transactions.TransactionScope> scopes;
-            if (!_TransactionScopes.TryGetValue(currentId, out scopes))
-            {
-                scopes = new Stack<System.Transactions.TransactionScope>();
-                _TransactionScopes.Add(currentId, scopes);
-            }
-            return scopes;
-        }
-
         /// <summary>
         ///     Opens a <see cref="System.Transactions.TransactionScope"></see> with the matching option and keeps it under the key.
         /// </summary>
@@ -37,7 +23,13 @@ namespace Dortalix.Transaction
             else if (option.TransactionScopeOption == TransactionScopeOption.RequiresNew)
                 scopeOption = System.Transactions.TransactionScopeOption.RequiresNew;
 
-            TransactionScopes(currentId).Push(new System.Transactions.TransactionScope(scopeOption));
+            if (_TransactionScopes == null)
+                _TransactionScopes = new Dictionary<Guid, Stack<System.Transactions.TransactionScope>>();
+
+            if (!_TransactionScopes.ContainsKey(currentId))
+                _TransactionScopes.Add(currentId, new Stack<System.Transactions.TransactionScope>());
+
+            _TransactionScopes[currentId].Push(new System.Transactions.TransactionScope(scopeOption));
         }
 
         /// <summary>
@@ -45,8 +37,8 @@ namespace Dortalix.Transaction
         /// </summary>
         public static void RegisterTransactionScopeComplete(Guid currentId)
         {
-            Stack<System.Transactions.TransactionScope> scopes = TransactionScopes(currentId);
-            if (scopes.Count > 0)
+            Stack<System.Transactions.TransactionScope> scopes;
+            if (_TransactionScopes != null && _TransactionScopes.TryGetValue(currentId, out scopes) && scopes.Count > 0)
                 scopes.Peek().Complete();
         }
 
@@ -56,9 +48,13 @@ namespace Dortalix.Transaction
         /// </summary>
         public static void RegisterTransactionScopeFinalised(Guid currentId)
         {
-            Stack<System.Transactions.TransactionScope> scopes = TransactionScopes(currentId);
-            if (scopes.Count > 0)
-                scopes.Pop().Dispose();
+            Stack<System.Transactions.TransactionScope> scopes;
+            if (_TransactionScopes == null || !_TransactionScopes.TryGetValue(currentId, out scopes) || scopes.Count == 0)
+                return;
+
+            scopes.Pop().Dispose();
+            if (scopes.Count == 0)
+                _TransactionScopes.Remove(currentId);
         }
     }
 }

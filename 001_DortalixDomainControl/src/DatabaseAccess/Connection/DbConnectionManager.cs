@@ -31,8 +31,12 @@ namespace Dortalix.DatabaseAccess.Connection
         public static void RegisterDbConnectionScopeFinalised(Guid currentId)
         {
             Stack<DbConnectionScope> scopes;
-            if (_DbConnectionScopes != null && _DbConnectionScopes.TryGetValue(currentId, out scopes) && scopes.Count > 0)
-                scopes.Pop().Dispose();
+            if (_DbConnectionScopes == null || !_DbConnectionScopes.TryGetValue(currentId, out scopes) || scopes.Count == 0)
+                return;
+
+            scopes.Pop().Dispose();
+            if (scopes.Count == 0)
+                _DbConnectionScopes.Remove(currentId);
         }
     }
 }
