@@ -1,7 +1,8 @@
 namespace Dortalix.Transaction
 {
     using System;
-    using System.Collections.Generic;
+
+    using Dortalix.Common;
 
     /// <summary>
     /// Keeps the System.Transactions scopes opened for each shared request key, newest last. A
@@ -10,7 +11,7 @@ namespace Dortalix.Transaction
     public static class TransactionManager
     {
         [ThreadStatic]
-        private static Dictionary<Guid, Stack<System.Transactions.TransactionScope>> _TransactionScopes;
+        private static ScopeRegister<System.Transactions.TransactionScope> _TransactionScopes;
 
         /// <summary>
         ///     Opens a <see cref="System.Transactions.TransactionScope"></see> with the matching option and keeps it under the key.
@@ -24,12 +25,9 @@ namespace Dortalix.Transaction
                 scopeOption = System.Transactions.TransactionScopeOption.RequiresNew;
 
             if (_TransactionScopes == null)
-                _TransactionScopes = new Dictionary<Guid, Stack<System.Transactions.TransactionScope>>();
+                _TransactionScopes = new ScopeRegister<System.Transactions.TransactionScope>();
 
-            if (!_TransactionScopes.ContainsKey(currentId))
-                _TransactionScopes.Add(currentId, new Stack<System.Transactions.TransactionScope>());
-
-            _TransactionScopes[currentId].Push(new System.Transactions.TransactionScope(scopeOption));
+            _TransactionScopes.Push(currentId, new System.Transactions.TransactionScope(scopeOption));
         }
 
         /// <summary>
@@ -37,9 +35,9 @@ namespace Dortalix.Transaction
         /// </summary>
         public static void RegisterTransactionScopeComplete(Guid currentId)
         {
-            Stack<System.Transactions.TransactionScope> scopes;
-            if (_TransactionScopes != null && _TransactionScopes.TryGetValue(currentId, out scopes) && scopes.Count > 0)
-                scopes.Peek().Complete();
+            System.Transactions.TransactionScope scope = _TransactionScopes == null ? null : _TransactionScopes.Peek(currentId);
+            if (scope != null)
+                scope.Complete();
         }
 
         /// <summary>
@@ -48,13 +46,8 @@ namespace Dortalix.Transaction
         /// </summary>
         public static void RegisterTransactionScopeFinalised(Guid currentId)
         {
-            Stack<System.Transactions.TransactionScope> scopes;
-            if (_TransactionScopes == null || !_TransactionScopes.TryGetValue(currentId, out scopes) || scopes.Count == 0)
-                return;
-
-            scopes.Pop().Dispose();
-            if (scopes.Count == 0)
-                _TransactionScopes.Remove(currentId);
+            if (_TransactionScopes != null)
+                _TransactionScopes.DisposeNewest(currentId);
         }
     }
 }

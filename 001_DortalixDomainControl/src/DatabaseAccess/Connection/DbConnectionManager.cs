@@ -1,7 +1,8 @@
 namespace Dortalix.DatabaseAccess.Connection
 {
     using System;
-    using System.Collections.Generic;
+
+    using Dortalix.Common;
 
     /// <summary>
     /// Keeps the connection scopes opened for each shared request key, newest last.
@@ -9,7 +10,7 @@ namespace Dortalix.DatabaseAccess.Connection
     public static class DbConnectionManager
     {
         [ThreadStatic]
-        private static Dictionary<Guid, Stack<DbConnectionScope>> _DbConnectionScopes;
+        private static ScopeRegister<DbConnectionScope> _DbConnectionScopes;
 
         /// <summary>
         ///     Opens a <see cref="DbConnectionScope"></see> with the given option under the key.
@@ -17,12 +18,9 @@ namespace Dortalix.DatabaseAccess.Connection
         public static void RegisterDbConnectionScope(DbConnectionOptions option, Guid currentId)
         {
             if (_DbConnectionScopes == null)
-                _DbConnectionScopes = new Dictionary<Guid, Stack<DbConnectionScope>>();
+                _DbConnectionScopes = new ScopeRegister<DbConnectionScope>();
 
-            if (!_DbConnectionScopes.ContainsKey(currentId))
-                _DbConnectionScopes.Add(currentId, new Stack<DbConnectionScope>());
-
-            _DbConnectionScopes[currentId].Push(new DbConnectionScope(option.DbConnectionScopeOption));
+            _DbConnectionScopes.Push(currentId, new DbConnectionScope(option.DbConnectionScopeOption));
         }
 
         /// <summary>
@@ -30,13 +28,8 @@ namespace Dortalix.DatabaseAccess.Connection
         /// </summary>
         public static void RegisterDbConnectionScopeFinalised(Guid currentId)
         {
-            Stack<DbConnectionScope> scopes;
-            if (_DbConnectionScopes == null || !_DbConnectionScopes.TryGetValue(currentId, out scopes) || scopes.Count == 0)
-                return;
-
-            scopes.Pop().Dispose();
-            if (scopes.Count == 0)
-                _DbConnectionScopes.Remove(currentId);
+            if (_DbConnectionScopes != null)
+                _DbConnectionScopes.DisposeNewest(currentId);
         }
     }
 }
