@@ -76,6 +76,13 @@ namespace Tests
             Assert.False(order.SourceColumnReleationships.Single(r => r.ReleationshipName == "FK_Gone").CurrentFl);
             Assert.False(Table(fresh, "Legacy").CurrentFl);
             Assert.Equal(6, Table(fresh, "Customer").MetaEntityId);
+
+            // A removed table's entity id stays taken: new tables are numbered after it.
+            SourceDatabase next = Database.ReadSample(3);
+            var archived = new SourceDatabase();
+            archived.SourceTables.Add(new SourceTable { SourceTableId = 12, TableName = "Archive", MetaEntityId = 9 });
+            new ProcessMergeData(next, archived).ProcessDatabase();
+            Assert.Equal(new[] { 10, 11 }, next.SourceTables.Where(t => t.CurrentFl).Select(t => t.MetaEntityId).OrderBy(n => n));
         }
 
         [Fact]

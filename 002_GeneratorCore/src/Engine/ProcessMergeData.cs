@@ -29,9 +29,8 @@ namespace GeneratorCore.Engine
         public SourceDatabase NewSourceDatabase { get { return _NewSourceDatabase; } }
         public SourceDatabase OldSourceDatabase { get { return _OldSourceDatabase; } }
         /// <summary>
-        /// The table filter is created lazily. Once read through this property it is no longer
-        /// null, which changes the behaviour of ShouldProcessTable from "process all" to "match the
-        /// list".
+        /// The table filter is created lazily. While it stays empty ShouldProcessTable processes
+        /// all tables; names added to it limit them to the list.
         /// </summary>
         public List<string> DatabaseTables
         {
@@ -62,8 +61,8 @@ namespace GeneratorCore.Engine
 
         private Boolean ShouldProcessTable(string currentTable)
         {
-            // A null list means every table is processed; an empty list means none are.
-            return _ProcessDatabaseTables == null || _ProcessDatabaseTables.Contains(currentTable);
+            // A null or empty list means every table is processed.
+            return _ProcessDatabaseTables == null || _ProcessDatabaseTables.Count == 0 || _ProcessDatabaseTables.Contains(currentTable);
         }
 
         private SourceTable FindSourceTable(string currentTable, List<SourceTable> sourceTables)
@@ -196,6 +195,8 @@ namespace GeneratorCore.Engine
                     newSourceTables.Add(st);
 
                     st.SourceDatabase = newSourceDatabase;
+                    // Its entity id stays in use, so new tables are numbered after it too.
+                    newSourceDatabase.RegisterEntityId(st.MetaEntityId);
                 }
             }
 

@@ -15,8 +15,8 @@ namespace GeneratorCore.Engine
         ///Properties
         private List<string> _ProcessDatabaseTables;
         /// <summary>
-        /// Reading this property creates an empty list when none was set, which makes later
-        /// ShouldProcessTable calls process no tables.
+        /// Reading this property creates an empty list when none was set; names added to it limit
+        /// the tables processed, and while it stays empty every table is processed.
         /// </summary>
         public List<string> DatabaseTables
         {
@@ -32,7 +32,7 @@ namespace GeneratorCore.Engine
         public ProcessRawData() { }
 
         /// <summary>
-        /// A null list means every table is processed, while an empty list means none is.
+        /// A null or empty list means every table is processed; otherwise only the listed ones are.
         /// </summary>
         public ProcessRawData(List<string> processDatabaseTables)
         {
@@ -41,7 +41,7 @@ namespace GeneratorCore.Engine
         ///Methods
         private bool ShouldProcessTable(string currentTable)
         {
-            return _ProcessDatabaseTables == null || _ProcessDatabaseTables.Contains(currentTable);
+            return _ProcessDatabaseTables == null || _ProcessDatabaseTables.Count == 0 || _ProcessDatabaseTables.Contains(currentTable);
         }
 
         public void ProcessDatabase(Project project, SourceDatabase sourceDatabase)

@@ -68,8 +68,7 @@ namespace GeneratorCore.Template
                 else
                     return string.Format("@{0} {1}", sourceColumn.ColumnName, sourceColumn.SourceDataType.UDFValueChar1);
             }
-            // A null column yields an empty string, which StoredProc_InputPramOut with index
-            // arguments then hits with Substring at index -1.
+            // A null column yields an empty string.
             return "";
         }
 
@@ -93,7 +92,7 @@ namespace GeneratorCore.Template
             string pram = StoredProc_InputPram(sourceColumn, i, total);
             // When i equals total the trailing comma is absent, so " OUT" is appended; otherwise
             // the comma is moved after " OUT", e.g. "@Id int," becomes "@Id int OUT,".
-            if (pram.Substring(pram.Length - 1, 1) == ",")
+            if (pram.EndsWith(","))
                 return pram.Substring(0, pram.Length - 1) + " OUT,";
             return pram + " OUT";
         }
