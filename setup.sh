@@ -23,5 +23,5 @@ CREATE USER IF NOT EXISTS 'generator'@'127.0.0.1' IDENTIFIED BY 'generator';
 GRANT ALL PRIVILEGES ON generator.* TO 'generator'@'localhost', 'generator'@'127.0.0.1';
 GRANT ALL PRIVILEGES ON gensample.* TO 'generator'@'localhost', 'generator'@'127.0.0.1';
 SQL
-mariadb generator < 002_GeneratorCore/sql/schema.sql
-mariadb gensample < 002_GeneratorCore/example/sample.sql
+mariadb generator < GeneratorCore/sql/schema.sql
+mariadb gensample < GeneratorCore/example/sample.sql
