@@ -91,10 +91,10 @@ namespace GeneratorCore.Engine
 
         private SourceColumnReleationship FindSourceColumnReleationship(string currentReleationship, List<SourceColumnReleationship> sourceColumnReleationships)
         {
-            foreach (SourceColumnReleationship column in sourceColumnReleationships)
+            foreach (SourceColumnReleationship releationship in sourceColumnReleationships)
             {
-                if (column.ReleationshipName == currentReleationship)
-                    return column;
+                if (releationship.ReleationshipName == currentReleationship)
+                    return releationship;
             }
 
             return null;
@@ -270,36 +270,36 @@ namespace GeneratorCore.Engine
         {
             List<String> updatedColumnReleationships = new List<string>();
 
-            // Find any new columns
+            // Find any new relationships
             foreach (SourceColumnReleationship sccr in newSourceColumnReleationships)
             {
                 sccr.SourceTableId = newSourceTable.SourceTableId;
 
                 // Find existing copy
-                SourceColumnReleationship oldColumn = FindSourceColumnReleationship(sccr.ReleationshipName, oldSourceColumnReleationships);
+                SourceColumnReleationship oldReleationship = FindSourceColumnReleationship(sccr.ReleationshipName, oldSourceColumnReleationships);
 
-                if (oldColumn != null)
+                if (oldReleationship != null)
                 {
-                    updatedColumnReleationships.Add(oldColumn.ReleationshipName);
+                    updatedColumnReleationships.Add(oldReleationship.ReleationshipName);
 
                     // Matched by relationship name alone; the stored ids of the endpoint columns
                     // replace those from the fresh read.
-                    sccr.SourceColumnReleationshipId = oldColumn.SourceColumnReleationshipId;
-                    sccr.SourceColumnId = oldColumn.SourceColumnId;
-                    sccr.DestinationColumnId = oldColumn.DestinationColumnId;
+                    sccr.SourceColumnReleationshipId = oldReleationship.SourceColumnReleationshipId;
+                    sccr.SourceColumnId = oldReleationship.SourceColumnId;
+                    sccr.DestinationColumnId = oldReleationship.DestinationColumnId;
 
                     // The abbreviation is kept only while both the destination table and the
                     // source column are unchanged.
-                    if (sccr.DestinationTableName == oldColumn.DestinationTableName && sccr.SourceColumnName == oldColumn.SourceColumnName)
-                        sccr.MetaReleationshipAbbrv = oldColumn.MetaReleationshipAbbrv;
+                    if (sccr.DestinationTableName == oldReleationship.DestinationTableName && sccr.SourceColumnName == oldReleationship.SourceColumnName)
+                        sccr.MetaReleationshipAbbrv = oldReleationship.MetaReleationshipAbbrv;
 
-                    sccr.MetaIsAdminReleationship = oldColumn.MetaIsAdminReleationship;
-                    sccr.MetaIsSystemReleationship = oldColumn.MetaIsSystemReleationship;
-                    sccr.MetaIsGenericReleationship = oldColumn.MetaIsGenericReleationship;
+                    sccr.MetaIsAdminReleationship = oldReleationship.MetaIsAdminReleationship;
+                    sccr.MetaIsSystemReleationship = oldReleationship.MetaIsSystemReleationship;
+                    sccr.MetaIsGenericReleationship = oldReleationship.MetaIsGenericReleationship;
                 }
             }
 
-            // Flush outmoded columns that didnt get updated
+            // Flush outmoded relationships that didnt get updated
             foreach (SourceColumnReleationship sccr in oldSourceColumnReleationships)
             {
                 if (!updatedColumnReleationships.Contains(sccr.ReleationshipName))

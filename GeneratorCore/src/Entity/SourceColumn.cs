@@ -431,35 +431,35 @@ namespace GeneratorCore.Entity
             }
         }
 		/// <summary>
-		/// The parameter is a SourceColumn even though it is named sourceTable. All twenty fields
-		/// are sent, so any change to the up_Upd_SourceColumn signature must be matched here.
+		/// All twenty fields are sent, so any change to the up_Upd_SourceColumn signature must be
+		/// matched here.
 		/// </summary>
-		public static void DataUpdateAll(SourceColumn sourceTable)
+		public static void DataUpdateAll(SourceColumn sourceColumn)
 		{
 			using (Dortalix.DatabaseAccess.Connection.DbConnectionScope connection = new Dortalix.DatabaseAccess.Connection.DbConnectionScope(Dortalix.DatabaseAccess.Connection.DbConnectionScopeOption.Required))
 			using (System.Data.Common.DbCommand command = Dortalix.DatabaseAccess.DbUtility.CreateCommandParameter(Dortalix.DatabaseAccess.Factory.DefaultDatabaseFactory.Instance, "up_Upd_SourceColumn"))
 			{
                 // Parameter names here must match the stored procedure parameter names.
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceColumnId",sourceTable.SourceColumnId);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceTableId", sourceTable.SourceTableId);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "ColumnName", sourceTable.ColumnName);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDataTypeId", sourceTable.SourceDataTypeId);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDataTypeLength", sourceTable.SourceDataTypeLength);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDataTypeNumericPrecision", sourceTable.SourceDataTypeNumericPrecision);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDataTypeNumericScale", sourceTable.SourceDataTypeNumericScale);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDefaultValue", sourceTable.SourceDefaultValue);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourcePrimaryKey", sourceTable.SourcePrimaryKey);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceIsForeignKey", sourceTable.SourceIsForeignKey);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceIsNullable", sourceTable.SourceIsNullable);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaDataName", sourceTable.MetaDataName);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaDataTypeId", sourceTable.MetaDataTypeId);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaDataTypeLength", sourceTable.MetaDataTypeLength);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaDefaultValue", sourceTable.MetaDefaultValue);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaOrderImportance", sourceTable.MetaOrderImportance);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaAlwaysRequired", sourceTable.MetaAlwaysRequired);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaIsSystemColumn", sourceTable.MetaIsSystemColumn);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaIsSortableField", sourceTable.MetaIsSortableField);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "CurrentFl", sourceTable.CurrentFl);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceColumnId",sourceColumn.SourceColumnId);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceTableId", sourceColumn.SourceTableId);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "ColumnName", sourceColumn.ColumnName);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDataTypeId", sourceColumn.SourceDataTypeId);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDataTypeLength", sourceColumn.SourceDataTypeLength);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDataTypeNumericPrecision", sourceColumn.SourceDataTypeNumericPrecision);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDataTypeNumericScale", sourceColumn.SourceDataTypeNumericScale);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDefaultValue", sourceColumn.SourceDefaultValue);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourcePrimaryKey", sourceColumn.SourcePrimaryKey);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceIsForeignKey", sourceColumn.SourceIsForeignKey);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceIsNullable", sourceColumn.SourceIsNullable);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaDataName", sourceColumn.MetaDataName);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaDataTypeId", sourceColumn.MetaDataTypeId);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaDataTypeLength", sourceColumn.MetaDataTypeLength);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaDefaultValue", sourceColumn.MetaDefaultValue);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaOrderImportance", sourceColumn.MetaOrderImportance);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaAlwaysRequired", sourceColumn.MetaAlwaysRequired);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaIsSystemColumn", sourceColumn.MetaIsSystemColumn);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaIsSortableField", sourceColumn.MetaIsSortableField);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "CurrentFl", sourceColumn.CurrentFl);
 				Dortalix.DatabaseAccess.DbUtility.ExecuteNonQuery(command);
 			}
 		}
@@ -467,36 +467,36 @@ namespace GeneratorCore.Entity
 		/// Runs up_Add_SourceColumn with the same twenty parameters as the update. SourceColumnId
 		/// is sent in as well, because the procedure also returns the new id through it.
 		/// </summary>
-		public static void DataInsertAll(SourceColumn sourceTable)
+		public static void DataInsertAll(SourceColumn sourceColumn)
 		{
 			using (Dortalix.DatabaseAccess.Connection.DbConnectionScope connection = new Dortalix.DatabaseAccess.Connection.DbConnectionScope(Dortalix.DatabaseAccess.Connection.DbConnectionScopeOption.Required))
 			using (System.Data.Common.DbCommand command = Dortalix.DatabaseAccess.DbUtility.CreateCommandParameter( Dortalix.DatabaseAccess.Factory.DefaultDatabaseFactory.Instance, "up_Add_SourceColumn") )
 			{
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceColumnId",sourceTable.SourceColumnId);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceTableId", sourceTable.SourceTableId);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "ColumnName", sourceTable.ColumnName);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDataTypeId", sourceTable.SourceDataTypeId);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDataTypeLength", sourceTable.SourceDataTypeLength);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDataTypeNumericPrecision", sourceTable.SourceDataTypeNumericPrecision);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDataTypeNumericScale", sourceTable.SourceDataTypeNumericScale);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDefaultValue", sourceTable.SourceDefaultValue);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourcePrimaryKey", sourceTable.SourcePrimaryKey);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceIsForeignKey", sourceTable.SourceIsForeignKey);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceIsNullable", sourceTable.SourceIsNullable);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaDataName", sourceTable.MetaDataName);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaDataTypeId", sourceTable.MetaDataTypeId);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaDataTypeLength", sourceTable.MetaDataTypeLength);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaDefaultValue", sourceTable.MetaDefaultValue);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaOrderImportance", sourceTable.MetaOrderImportance);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaAlwaysRequired", sourceTable.MetaAlwaysRequired);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaIsSystemColumn", sourceTable.MetaIsSystemColumn);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaIsSortableField", sourceTable.MetaIsSortableField);
-                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "CurrentFl", sourceTable.CurrentFl);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceColumnId",sourceColumn.SourceColumnId);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceTableId", sourceColumn.SourceTableId);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "ColumnName", sourceColumn.ColumnName);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDataTypeId", sourceColumn.SourceDataTypeId);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDataTypeLength", sourceColumn.SourceDataTypeLength);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDataTypeNumericPrecision", sourceColumn.SourceDataTypeNumericPrecision);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDataTypeNumericScale", sourceColumn.SourceDataTypeNumericScale);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceDefaultValue", sourceColumn.SourceDefaultValue);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourcePrimaryKey", sourceColumn.SourcePrimaryKey);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceIsForeignKey", sourceColumn.SourceIsForeignKey);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "SourceIsNullable", sourceColumn.SourceIsNullable);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaDataName", sourceColumn.MetaDataName);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaDataTypeId", sourceColumn.MetaDataTypeId);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaDataTypeLength", sourceColumn.MetaDataTypeLength);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaDefaultValue", sourceColumn.MetaDefaultValue);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaOrderImportance", sourceColumn.MetaOrderImportance);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaAlwaysRequired", sourceColumn.MetaAlwaysRequired);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaIsSystemColumn", sourceColumn.MetaIsSystemColumn);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "MetaIsSortableField", sourceColumn.MetaIsSortableField);
+                Dortalix.DatabaseAccess.DbUtility.SetParameterValue(command, "CurrentFl", sourceColumn.CurrentFl);
 				Dortalix.DatabaseAccess.DbUtility.ExecuteNonQuery(command);
 				// Reads back the id the database assigned and writes it onto the column. A second
 				// DataSaveAll on the same object then updates this row instead of inserting it
 				// again. The cast fails if the parameter comes back as DBNull.
-				sourceTable.SourceColumnId = (int)Dortalix.DatabaseAccess.DbUtility.GetParameterValue(command, "SourceColumnId");
+				sourceColumn.SourceColumnId = (int)Dortalix.DatabaseAccess.DbUtility.GetParameterValue(command, "SourceColumnId");
 			}
 		}
         #endregion Query

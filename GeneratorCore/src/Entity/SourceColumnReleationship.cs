@@ -279,7 +279,7 @@ namespace GeneratorCore.Entity
         {
             // Returns an empty list, never null, when the table has no relationships. Every row
             // gets the passed table as its SourceTable, so sourceTable must not be null.
-            var cols = new List<SourceColumnReleationship>();
+            var sourceColumnReleationships = new List<SourceColumnReleationship>();
 
             // The scope is opened before the command so that the command and reader run on the
             // connection it provides; it is disposed only after the reader is closed.
@@ -293,37 +293,37 @@ namespace GeneratorCore.Entity
                 {
                     while (reader.Read())
                     {
-                        var col = new SourceColumnReleationship();
+                        var sourceColumnReleationship = new SourceColumnReleationship();
 
                         // Set before the fields so that every loaded row points at the same
                         // instance the caller holds.
-                        col.SourceTable = sourceTable;
+                        sourceColumnReleationship.SourceTable = sourceTable;
 
-                        col.SourceColumnReleationshipId = reader.GetInt32("SourceColumnReleationshipId");
-                        col.SourceTableId = reader.GetInt32("SourceTableId");
-                        col.SourceColumnId = reader.GetInt32("SourceColumnId");
-                        col.DestinationColumnId = reader.GetInt32("DestinationColumnId");
-                        col.ReleationshipName = reader.GetString("ReleationshipName");
-                        col.MetaReleationshipAbbrv = reader.GetString("MetaReleationshipAbbrv");
-                        col.MetaIsAdminReleationship = reader.GetBoolean("MetaIsAdminReleationship");
-                        col.MetaIsSystemReleationship = reader.GetBoolean("MetaIsSystemReleationship");
-                        col.MetaIsGenericReleationship = reader.GetBoolean("MetaIsGenericReleationship");
-                        col.CurrentFl = reader.GetBoolean("CurrentFl");
+                        sourceColumnReleationship.SourceColumnReleationshipId = reader.GetInt32("SourceColumnReleationshipId");
+                        sourceColumnReleationship.SourceTableId = reader.GetInt32("SourceTableId");
+                        sourceColumnReleationship.SourceColumnId = reader.GetInt32("SourceColumnId");
+                        sourceColumnReleationship.DestinationColumnId = reader.GetInt32("DestinationColumnId");
+                        sourceColumnReleationship.ReleationshipName = reader.GetString("ReleationshipName");
+                        sourceColumnReleationship.MetaReleationshipAbbrv = reader.GetString("MetaReleationshipAbbrv");
+                        sourceColumnReleationship.MetaIsAdminReleationship = reader.GetBoolean("MetaIsAdminReleationship");
+                        sourceColumnReleationship.MetaIsSystemReleationship = reader.GetBoolean("MetaIsSystemReleationship");
+                        sourceColumnReleationship.MetaIsGenericReleationship = reader.GetBoolean("MetaIsGenericReleationship");
+                        sourceColumnReleationship.CurrentFl = reader.GetBoolean("CurrentFl");
 
-                        col.SourceColumnName = reader.GetString("SourceColumnName");
+                        sourceColumnReleationship.SourceColumnName = reader.GetString("SourceColumnName");
                         // The result set names these columns SourceTable and DestinationTable, not
                         // SourceTableName and DestinationTableName; the update and insert
                         // parameters use the same short names.
-                        col.SourceTableName = reader.GetString("SourceTable");
-                        col.DestinationColumnName = reader.GetString("DestinationColumnName");
-                        col.DestinationTableName = reader.GetString("DestinationTable");
+                        sourceColumnReleationship.SourceTableName = reader.GetString("SourceTable");
+                        sourceColumnReleationship.DestinationColumnName = reader.GetString("DestinationColumnName");
+                        sourceColumnReleationship.DestinationTableName = reader.GetString("DestinationTable");
 
-                        cols.Add(col);
+                        sourceColumnReleationships.Add(sourceColumnReleationship);
                     }
                 }
             }
 
-            return cols;
+            return sourceColumnReleationships;
         }
 
         /// <summary>

@@ -23,10 +23,10 @@ namespace GeneratorCore.Support
         {
             LookupGroup lg = LookupGroup.GetLookupGroup(LookupGroup.LookupType.DbDataType);
 
-            foreach (Lookup s in lg.Lookups)
+            foreach (Lookup lookup in lg.Lookups)
             {
-                if (s.LookupValue.ToLower() == dataTypeDb.ToLower())
-                    return s.LookupId;
+                if (lookup.LookupValue.ToLower() == dataTypeDb.ToLower())
+                    return lookup.LookupId;
             }
 
             return 5;
@@ -39,10 +39,10 @@ namespace GeneratorCore.Support
         {
             LookupGroup lg = LookupGroup.GetLookupGroup(LookupGroup.LookupType.SystemDataType);
 
-            foreach (Lookup s in lg.Lookups)
+            foreach (Lookup lookup in lg.Lookups)
             {
-                if (s.LookupValue.ToLower() == dataTypeSystem.ToLower())
-                    return s.LookupId;
+                if (lookup.LookupValue.ToLower() == dataTypeSystem.ToLower())
+                    return lookup.LookupId;
             }
 
             return 15;

@@ -145,10 +145,10 @@ namespace GeneratorCore.Template
             {
                 if (item.TableName == tableName)
                 {
-                    foreach (var primaryColumns in item.SourceColumns)
+                    foreach (var sourceColumn in item.SourceColumns)
                     {
-                        if (primaryColumns.MetaOrderImportance == 1)
-                            return string.Format("{1}.{0} AS {2}_{3}__{0}", primaryColumns.ColumnName, sourceColumnReleationship.MetaReleationshipAbbrv, sourceColumnReleationship.DestinationTableName, sourceColumnReleationship.SourceColumnName);
+                        if (sourceColumn.MetaOrderImportance == 1)
+                            return string.Format("{1}.{0} AS {2}_{3}__{0}", sourceColumn.ColumnName, sourceColumnReleationship.MetaReleationshipAbbrv, sourceColumnReleationship.DestinationTableName, sourceColumnReleationship.SourceColumnName);
                     }
                 }
             }
@@ -225,10 +225,10 @@ namespace GeneratorCore.Template
             {
                 if (item.TableName == tableName)
                 {
-                    foreach (var primaryColumns in item.SourceColumns)
+                    foreach (var sourceColumn in item.SourceColumns)
                     {
-                        if (primaryColumns.MetaOrderImportance == 1)
-                            return string.Format("WHEN '{0}' THEN N'{1}.{2}'", sourceColumnReleationship.SourceColumnName.Replace("Id", ""), sourceColumnReleationship.MetaReleationshipAbbrv, primaryColumns.ColumnName);
+                        if (sourceColumn.MetaOrderImportance == 1)
+                            return string.Format("WHEN '{0}' THEN N'{1}.{2}'", sourceColumnReleationship.SourceColumnName.Replace("Id", ""), sourceColumnReleationship.MetaReleationshipAbbrv, sourceColumn.ColumnName);
                     }
                 }
             }
@@ -288,10 +288,10 @@ namespace GeneratorCore.Template
             {
                 if (item.TableName == tableName)
                 {
-                    foreach (var primaryColumns in item.SourceColumns)
+                    foreach (var sourceColumn in item.SourceColumns)
                     {
-                        if (primaryColumns.MetaOrderImportance == 1)
-                            return primaryColumns.ColumnName;
+                        if (sourceColumn.MetaOrderImportance == 1)
+                            return sourceColumn.ColumnName;
                     }
                 }
             }

@@ -45,13 +45,13 @@ namespace Dortalix.Domain.Control
         ///    create a <see cref="Dortalix.Transaction.TransactionScope"></see> and <see cref="Dortalix.DataAccess.Connection.DbConnectionScope"></see>
         ///    with the same <see cref="DomainControlScopeOption"></see>.
         /// </summary>
-        /// <param name="scope"><see cref="DomainControlOptions"></see>Enumeration</param>
+        /// <param name="option"><see cref="DomainControlOptions"></see>Enumeration</param>
         /// <param name="currentId">
         ///    <see cref="Guid"></see>Can be used to join an existing
         ///    pair of <see cref="Dortalix.Transaction.TransactionScope"></see> and
         ///    <see cref="Dortalix.DataAccess.Connection.DbConnectionScope"></see> objects.
         /// </param>
-        public static void RegisterDomainControlScope(DomainControlOptions scope, Guid currentId)
+        public static void RegisterDomainControlScope(DomainControlOptions option, Guid currentId)
         {
             // Three cases pick the key. A supplied key with no shared key yet becomes the shared
             // key. An empty key joins the existing shared key. Every other case, including a
@@ -78,8 +78,8 @@ namespace Dortalix.Domain.Control
 
             // The connection scope is registered before the transaction scope under the same key.
             // Finalisation below closes them in the same order, connection first.
-            Dortalix.DatabaseAccess.Connection.DbConnectionManager.RegisterDbConnectionScope(scope.DbConnectionOptions, currentId);
-            Dortalix.Transaction.TransactionManager.RegisterTransactionScope(scope.TransactionOptions, currentId);
+            Dortalix.DatabaseAccess.Connection.DbConnectionManager.RegisterDbConnectionScope(option.DbConnectionOptions, currentId);
+            Dortalix.Transaction.TransactionManager.RegisterTransactionScope(option.TransactionOptions, currentId);
         }
 
         /// <summary>
