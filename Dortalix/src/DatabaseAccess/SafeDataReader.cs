@@ -38,11 +38,6 @@ namespace Dortalix.DatabaseAccess
             return _DataReader.IsDBNull(i) ? false : _DataReader.GetBoolean(i);
         }
 
-        public DataTable GetSchemaTable()
-        {
-            return _DataReader.GetSchemaTable();
-        }
-
         public void Dispose()
         {
             _DataReader.Dispose();

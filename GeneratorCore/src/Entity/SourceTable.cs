@@ -3,7 +3,6 @@ using Dortalix.DatabaseAccess.Connection;
 using Dortalix.DatabaseAccess.Factory;
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Data.Common;
 using System.Text;
 
@@ -314,8 +313,6 @@ namespace GeneratorCore.Entity
               sourceTable.MetaIsSystemTable = dataReader.GetBoolean("MetaIsSystemTable");
               sourceTable.MetaEntityId = dataReader.GetInt32("MetaEntityId");
               sourceTable.CurrentFl = dataReader.GetBoolean("CurrentFl");
-
-              DataTable tableData = dataReader.GetSchemaTable();
             }
           }
         }
