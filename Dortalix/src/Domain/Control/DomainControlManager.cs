@@ -9,7 +9,7 @@ namespace Dortalix.Domain.Control
     public static class DomainControlManager
     {
         /// <summary>
-        ///     Create a <see cref="Transaction.TransactionScope"></see> object using
+        ///     Create a <see cref="System.Transactions.TransactionScope"></see> object using
         ///     a set of default <see cref="Transaction.TransactionOptions"></see>.
         /// </summary>
         public static void RegisterDomainControlScope()
@@ -20,8 +20,8 @@ namespace Dortalix.Domain.Control
         /// <summary>
         ///     Initialises a <see cref="DomainControlScope"></see> object using a
         ///     <see cref="DomainControlOptions"></see> enumeration to create a
-        ///     <see cref="Transaction.TransactionScope"></see> and
-        ///     <see cref="DataAccess.Connection.DbConnectionScope"></see>
+        ///     <see cref="System.Transactions.TransactionScope"></see> and
+        ///     <see cref="DatabaseAccess.Connection.DbConnectionScope"></see>
         /// </summary>
         /// <param name="option"><see cref="DomainControlOptions"></see> Enumeration</param>
         public static void RegisterDomainControlScope(DomainControlOptions option)
@@ -32,8 +32,8 @@ namespace Dortalix.Domain.Control
         /// <summary>
         ///     Initialises a <see cref="DomainControlScope"></see> object using a
         ///     <see cref="DomainControlOptions"></see> enumeration to create a
-        ///     <see cref="Transaction.TransactionScope"></see> and
-        ///     <see cref="DataAccess.Connection.DbConnectionScope"></see>
+        ///     <see cref="System.Transactions.TransactionScope"></see> and
+        ///     <see cref="DatabaseAccess.Connection.DbConnectionScope"></see>
         /// </summary>
         public static void RegisterDomainControlScope(Guid currentId)
         {
@@ -42,14 +42,14 @@ namespace Dortalix.Domain.Control
 
         /// <summary>
         ///    Initialises a <see cref="DomainControlScope"></see> object using a <see cref="DomainControlOptions"></see> enumeration to
-        ///    create a <see cref="Dortalix.Transaction.TransactionScope"></see> and <see cref="Dortalix.DataAccess.Connection.DbConnectionScope"></see>
+        ///    create a <see cref="System.Transactions.TransactionScope"></see> and <see cref="Dortalix.DatabaseAccess.Connection.DbConnectionScope"></see>
         ///    with the same <see cref="DomainControlScopeOption"></see>.
         /// </summary>
         /// <param name="option"><see cref="DomainControlOptions"></see>Enumeration</param>
         /// <param name="currentId">
         ///    <see cref="Guid"></see>Can be used to join an existing
-        ///    pair of <see cref="Dortalix.Transaction.TransactionScope"></see> and
-        ///    <see cref="Dortalix.DataAccess.Connection.DbConnectionScope"></see> objects.
+        ///    pair of <see cref="System.Transactions.TransactionScope"></see> and
+        ///    <see cref="Dortalix.DatabaseAccess.Connection.DbConnectionScope"></see> objects.
         /// </param>
         public static void RegisterDomainControlScope(DomainControlOptions option, Guid currentId)
         {
@@ -83,7 +83,7 @@ namespace Dortalix.Domain.Control
         }
 
         /// <summary>
-        ///     Declaratively tell the <see cref="TransactionScope"></see> that all operations within the scope are completed successfully.
+        ///     Declaratively tell the <see cref="System.Transactions.TransactionScope"></see> that all operations within the scope are completed successfully.
         /// </summary>
         public static void RegisterDomainControlScopeComplete()
         {
@@ -94,7 +94,7 @@ namespace Dortalix.Domain.Control
         }
 
         /// <summary>
-        ///     Declaratively tell the <see cref="TransactionScope"></see> that all operations within the scope are completed successfully.
+        ///     Declaratively tell the <see cref="System.Transactions.TransactionScope"></see> that all operations within the scope are completed successfully.
         /// </summary>
         public static void RegisterDomainControlScopeComplete(Guid currentId)
         {
@@ -104,7 +104,7 @@ namespace Dortalix.Domain.Control
         }
 
         /// <summary>
-        ///     Ends the <see cref="TransactionScope"></see>. And if this scope has the transaction originator, commits all transactions.
+        ///     Ends the <see cref="System.Transactions.TransactionScope"></see>. And if this scope has the transaction originator, commits all transactions.
         /// </summary>
         public static void RegisterDomainControlScopeFinalised()
         {
@@ -114,7 +114,7 @@ namespace Dortalix.Domain.Control
         }
 
         /// <summary>
-        ///     Ends the <see cref="TransactionScope"></see>. And if this scope has the transaction originator, commits all transactions.
+        ///     Ends the <see cref="System.Transactions.TransactionScope"></see>. And if this scope has the transaction originator, commits all transactions.
         /// </summary>
         public static void RegisterDomainControlScopeFinalised(Guid currentId)
         {

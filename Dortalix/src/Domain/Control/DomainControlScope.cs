@@ -10,7 +10,7 @@ namespace Dortalix.Domain.Control
     {
         /// <summary>
         ///     Initialises a <see cref="DomainControlScope"></see> object using a <see cref="DomainControlOptions"></see> enumeration to
-        ///     create a <see cref="Dortalix.Transaction.TransactionScope"></see> and <see cref="Dortalix.DataAccess.Connection.DbConnectionScope"></see>
+        ///     create a <see cref="System.Transactions.TransactionScope"></see> and <see cref="Dortalix.DatabaseAccess.Connection.DbConnectionScope"></see>
         ///     with the same <see cref="DomainControlScopeOption"></see>.
         /// </summary>
         public DomainControlScope()
@@ -22,7 +22,7 @@ namespace Dortalix.Domain.Control
 
         /// <summary>
         ///     Initialises a <see cref="DomainControlScope"></see> object using a <see cref="DomainControlOptions"></see> enumeration to
-        ///     create a <see cref="Dortalix.Transaction.TransactionScope"></see> and <see cref="Dortalix.DataAccess.Connection.DbConnectionScope"></see>
+        ///     create a <see cref="System.Transactions.TransactionScope"></see> and <see cref="Dortalix.DatabaseAccess.Connection.DbConnectionScope"></see>
         ///     with the same <see cref="DomainControlScopeOption"></see>.
         /// </summary>
         public DomainControlScope(DomainControlScopeOption scopeOption)
@@ -40,9 +40,9 @@ namespace Dortalix.Domain.Control
 
         /// <summary>
         ///    Initialises a <see cref="DomainControlScope"></see> object using a <see cref="DomainControlOptions"></see> enumeration to
-        ///    create a <see cref="Dortalix.Transaction.TransactionScope"></see> and <see cref="Dortalix.DataAccess.Connection.DbConnectionScope"></see>
+        ///    create a <see cref="System.Transactions.TransactionScope"></see> and <see cref="Dortalix.DatabaseAccess.Connection.DbConnectionScope"></see>
         ///    with the same <see cref="DomainControlScopeOption"></see>. A <see cref="Guid"></see> key can be used to join an existing
-        ///    pair of <see cref="Dortalix.Transaction.TransactionScope"></see> and <see cref="Dortalix.DataAccess.Connection.DbConnectionScope"></see> objects.
+        ///    pair of <see cref="System.Transactions.TransactionScope"></see> and <see cref="Dortalix.DatabaseAccess.Connection.DbConnectionScope"></see> objects.
         /// </summary>
         /// <param name="option"><see cref="DomainControlOptions"></see>Enumeration</param>
         public DomainControlScope(DomainControlOptions option)
@@ -52,19 +52,19 @@ namespace Dortalix.Domain.Control
 
         /// <summary>
         ///    Initialises a <see cref="DomainControlScope"></see> object using a <see cref="DomainControlOptions"></see> enumeration to
-        ///    create a <see cref="Dortalix.Transaction.TransactionScope"></see> and <see cref="Dortalix.DataAccess.Connection.DbConnectionScope"></see>
+        ///    create a <see cref="System.Transactions.TransactionScope"></see> and <see cref="Dortalix.DatabaseAccess.Connection.DbConnectionScope"></see>
         ///    with the same <see cref="DomainControlScopeOption"></see>. A <see cref="Guid"></see> key can be used to join an existing
-        ///    pair of <see cref="Dortalix.Transaction.TransactionScope"></see> and <see cref="Dortalix.DataAccess.Connection.DbConnectionScope"></see> objects.
+        ///    pair of <see cref="System.Transactions.TransactionScope"></see> and <see cref="Dortalix.DatabaseAccess.Connection.DbConnectionScope"></see> objects.
         /// </summary>
         /// <param name="option"><see cref="DomainControlOptions"></see>Enumeration</param>
-        /// <param name="currentId"><see cref="Guid"></see>Can be used to join an existing pair of <see cref="Dortalix.Transaction.TransactionScope"></see> and <see cref="Dortalix.DataAccess.Connection.DbConnectionScope"></see> objects.</param>
+        /// <param name="currentId"><see cref="Guid"></see>Can be used to join an existing pair of <see cref="System.Transactions.TransactionScope"></see> and <see cref="Dortalix.DatabaseAccess.Connection.DbConnectionScope"></see> objects.</param>
         public DomainControlScope(DomainControlOptions option, Guid currentId)
         {
             DomainControlManager.RegisterDomainControlScope(option, currentId);
         }
 
         /// <summary>
-        ///     Declaratively tell the <see cref="TransactionScope"></see> that all operations within the scope are completed successfully.
+        ///     Declaratively tell the <see cref="System.Transactions.TransactionScope"></see> that all operations within the scope are completed successfully.
         /// </summary>
         /// <remarks>
         ///    The <see cref="Complete"></see> method must be called before transaction completes, or the transaction will abort
@@ -77,7 +77,7 @@ namespace Dortalix.Domain.Control
         }
 
         /// <summary>
-        ///     Ends the <see cref="TransactionScope"></see>. And if this scope has the transaction originator, commits all transactions.
+        ///     Ends the <see cref="System.Transactions.TransactionScope"></see>. And if this scope has the transaction originator, commits all transactions.
         /// </summary>
         public void Dispose()
         {
