@@ -9,8 +9,15 @@ if ! command -v mono >/dev/null || ! command -v mariadb >/dev/null; then
 fi
 
 # The template engine compiles with csc.exe from Mono's runtime folder; Debian's Mono has mcs.exe there.
+# csc.exe is a script that joins mcs's standard error to its standard output, as the engine reads the two
+# streams on two threads into one buffer and loses or mangles error lines. An old link to mcs.exe is
+# removed first: writing through it would overwrite mcs.exe.
 runtime=/usr/lib/mono/4.5
-[ -e "$runtime/csc.exe" ] || ln -s "$runtime/mcs.exe" "$runtime/csc.exe"
+if [ -L "$runtime/csc.exe" ]; then rm "$runtime/csc.exe"; fi
+if [ ! -e "$runtime/csc.exe" ]; then
+  printf '#!/bin/sh\nexec mono %s/mcs.exe "$@" 2>&1\n' "$runtime" > "$runtime/csc.exe"
+  chmod +x "$runtime/csc.exe"
+fi
 
 service mariadb start
 for i in $(seq 30); do mariadb -e 'select 1' >/dev/null 2>&1 && break; sleep 1; done
